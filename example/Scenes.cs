@@ -186,7 +186,7 @@ public static class Scenes
 	}
 
 	// M_0w_0l: three memories against goal times, a darkness ball, a cannon aimed at the
-	// barrier and a zap zone.
+	// barrier (its balls clean themselves up) and a zap zone.
 	static void Mission(string name)
 	{
 		MissionManager manager = Manager();
@@ -205,13 +205,13 @@ public static class Scenes
 		GameObject shot = Shown("Cannonball", 0, 0);
 		shot.tag = "cannonball";
 		shot.AddComponent<Rigidbody>();
+		shot.AddComponent<ExplosionCleanup>();
 		Box(shot, 1, 1, 1, false);
 		DarknessCannon cannon = Make("Cannon", -45, 5, 0, null, "cannon").AddComponent<DarknessCannon>();
 		cannon.transform.LookAt(new Vector3(-30, 5, 0));
 		cannon.cannonball = Engine.MakePrefab(shot);
 
 		Box(Make("Zap", -20, 15, 0, null, "zapzone"), 6, 6, 6, true).gameObject.AddComponent<ZapZone>();
-		Make("Explosion").AddComponent<ExplosionCleanup>();
 	}
 
 	// StoryTunnel_n: a hunter behind the player and the trigger that ends the hunt ahead.
@@ -272,7 +272,7 @@ public static class Scenes
 		npc.dialogList = new string[] { "Who goes there?", "I lost a memory in the dark.", "Find it for me." };
 		npc.dialogListComplete = new string[] { "You found it.", "Thank you." };
 
-		GameObject hidden = Make("Hidden Memory", 30, 12);
+		GameObject hidden = Make("Hidden Memory", 30, 12, 0, null, "memory");
 		Box(hidden, 3, 3, 20, true);
 		hidden.AddComponent<AudioSource>();
 		MemoryTriggerBounds memory = hidden.AddComponent<MemoryTriggerBounds>();

@@ -64,6 +64,7 @@ public class HUD : MonoBehaviour{
 		portalTitleText.alignMode = UITextAlignMode.Center;
 		portalTitleText.parentUIObject = portalButton;
 		portalTitleText.positionFromTop(-0.4f);//Above its button
+		portalTitleText.hidden = true;
 		
 		lockButton = HiddenButton("lock.png");
 		lockButton.disabled = true;
@@ -71,6 +72,7 @@ public class HUD : MonoBehaviour{
 		portalReqText.alignMode = UITextAlignMode.Center;
 		portalReqText.parentUIObject = lockButton;
 		portalReqText.positionFromTop(-0.4f);
+		portalReqText.hidden = true;
 		
 		soulSearchButton = HiddenButton("SoulSearch.png");
 		soulSearchButton.positionFromBottomRight(0.05f, 0.05f);

@@ -58,8 +58,8 @@ public class LevelSelectScreen : MonoBehaviour
 		this.scrollList.setSize( layoutWidth, layoutHeight );
 		this.scrollList.position = new Vector3( ( ((float)Screen.width) - layoutWidth ) / 2.0f, 0.0f, 0.0f );
 
-		// Index i maps to levelName[i] in SelectLevel, so the 40 buttons must match the 40 names
-		// in order.
+		// voidButton is created first on the toolkit, so button i has index i + 1, which
+		// SelectLevel maps back to levelName[i]; the 40 buttons must match the 40 names in order.
 		this.levelButton = new UIButton[40];
 
 		// instantiate level select buttons
@@ -129,6 +129,6 @@ public class LevelSelectScreen : MonoBehaviour
 		GameData.Instance.StopFEMusic();
 		GameData.Instance.PlayButtonForwardSFX();
 
-		Application.LoadLevel(this.levelName[sender.index]);
+		Application.LoadLevel(this.levelName[sender.index - 1]);
 	}
 }

@@ -151,9 +151,7 @@ public class NPCInteraction : MonoBehaviour {
 			}
 		
 			dialogFX.Play();
-			// Random.Range with ints excludes its upper bound, so the last clip in the array is
-			// never picked.
-			interactSound.clip = interactSoundClip[Random.Range(0, interactSoundClip.Length - 1)];
+			interactSound.clip = interactSoundClip[Random.Range(0, interactSoundClip.Length)];
 			interactSound.Play();
 
 			if(dialogCount == dialogList.Length -1){
@@ -184,7 +182,7 @@ public class NPCInteraction : MonoBehaviour {
 			}
 			}else{
 				
-				interactSound.clip = interactSoundClip[Random.Range(0, interactSoundClip.Length - 1)];
+				interactSound.clip = interactSoundClip[Random.Range(0, interactSoundClip.Length)];
 				interactSound.Play();
 			HUD.Instance.DisplayDialog(LanguageManager.Instance.GetTextValue(dialogListComplete[dialogCount]));
 				dialogFX.Play();

@@ -1,4 +1,4 @@
-// Plain stand-in for the SmartLocalization LanguageManager plug-in, written from the project's
+// Plain stand-in for the localisation plug-in's LanguageManager, written from the project's
 // callers: only Instance and GetTextValue. It reads the game's English texts from
 // Resources/Language.txt beside the game's code (one KEY=text a line); an unknown key comes back as is.
 using System;
