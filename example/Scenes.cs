@@ -192,7 +192,7 @@ public static class Scenes
 		MissionManager manager = Manager();
 		manager.totalMissionMemoryCount = 3;
 		manager.goalTimes = new float[] { 20, 40, 60 };
-		manager.worldNumber = "world" + name.Substring(3, 2).TrimStart('0');
+		manager.worldNumber = "world" + name.Substring(2, 2).TrimStart('0');
 		Memory(6, 4);
 		Memory(8, 4);
 		Memory(10, 4);

@@ -8,8 +8,7 @@ namespace UnityEngine
 	[Flags]
 	public enum RigidbodyConstraints
 	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112
+		FreezePositionY = 4, FreezePositionZ = 8, FreezeRotation = 112
 	}
 
 	// A body of unit mass.
@@ -154,7 +153,6 @@ namespace UnityEngine
 				if (body == null || go == null) continue;
 				body.velocity += (body.force + (body.useGravity ? gravity : Vector3.zero)) * dt;
 				body.force = Vector3.zero;
-				if ((body.constraints & RigidbodyConstraints.FreezePositionX) != 0) body.velocity.x = 0;
 				if ((body.constraints & RigidbodyConstraints.FreezePositionY) != 0) body.velocity.y = 0;
 				if ((body.constraints & RigidbodyConstraints.FreezePositionZ) != 0) body.velocity.z = 0;
 				Transform t = go.transform;

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None, Space, Return, Escape,
+		None, Space,
 		JoystickButton0, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5
 	}
 
@@ -105,8 +105,6 @@ namespace UnityEngine
 	{
 		// Draws nothing: there is no renderer.
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-
-		public static void Log(object message) { Console.WriteLine(message); }
 	}
 
 	// Kept in memory; where PLAYER_PREFS names a file, read from it at first use and written back
@@ -153,11 +151,8 @@ namespace UnityEngine
 			return Prefs.ContainsKey(key) && float.TryParse(Prefs[key], NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
 		}
 
-		public static string GetString(string key, string defaultValue = "") { return Prefs.ContainsKey(key) ? Prefs[key] : defaultValue; }
-		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-		public static void SetString(string key, string value) { Set(key, value); }
 
 		public static void DeleteAll()
 		{

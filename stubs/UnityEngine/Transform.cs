@@ -28,8 +28,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
-
 		Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
 
 		public Vector3 position
