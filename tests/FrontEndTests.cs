@@ -28,14 +28,14 @@ public class FrontEndTests : Play
 	public void TitleCardBuildsTheMenuOnAnyKeyOrClickOncePerRun()
 	{
 		PlayerPrefs.SetInt("TutorialComplete", 1);
-		Open("FrontEnd");
+		Enter("FrontEnd");
 		Run("wait 1");
 		Assert.DoesNotContain("Resume", Shown());
 		Run("click 10 10", "press JoystickButton3", "wait 1");
 		Assert.Single(Regex.Matches(Shown(), "Resume"));
 		Assert.InRange(Camera.main.transform.position.x, 6, 8);
-		Open("Level_Select_Screen");
-		Open("FrontEnd");
+		Enter("Level_Select_Screen");
+		Enter("FrontEnd");
 		Assert.Single(Regex.Matches(Shown(), "Resume"));
 	}
 
@@ -79,7 +79,7 @@ public class FrontEndTests : Play
 		PlayerPrefs.SetInt("crypto_world2Thoughts", 1);
 		PlayerPrefs.SetInt("memoryCount", 9);
 		PlayerPrefs.SetInt("M_01_02Complete", 2);
-		Open("Level_Select_Screen");
+		Enter("Level_Select_Screen");
 		Has("World 1", "4/20 Souls", "2/3 Stray Thoughts", "9/160 Total", "3/24 Total");
 		Assert.Contains("lock.png twoStars.png lock.png lock.png lock.png", Sprites());
 		Pad("DHor", 1);
@@ -91,13 +91,13 @@ public class FrontEndTests : Play
 		Has("World 1");
 		Run("press JoystickButton0");
 		Assert.Equal("M_01_02", Application.loadedLevelName);
-		Open("Level_Select_Screen");
+		Enter("Level_Select_Screen");
 		Run("press JoystickButton0", "press JoystickButton1");
 		Pad("DHor", 1);
 		Has("World 2");
 		Run("press JoystickButton1");
 		Assert.Equal("FrontEnd", Application.loadedLevelName);
-		Open("Level_Select_Screen");
+		Enter("Level_Select_Screen");
 		Tap("Door.png", 2);
 		Has("World 3");
 		Tap("Door.png", 0);
@@ -109,7 +109,7 @@ public class FrontEndTests : Play
 	public void LevelListShowsFortyLevelsUnderWorldTitlesAndATapLoadsOne()
 	{
 		PlayerPrefs.SetInt("M_02_02Complete", 1);
-		Open("Level_List");
+		Enter("Level_List");
 		string[] sprites = Sprites().Split(' ');
 		Assert.Equal(40, sprites.Length);
 		Assert.Equal(6, Array.IndexOf(sprites, "Right.png"));
@@ -208,7 +208,7 @@ public class FrontEndTests : Play
 	{
 		PlayerPrefs.SetInt("M_01_01Complete", 3);
 		PlayerPrefs.SetInt("M_01_03Complete", 1);
-		Open("Level_Select_Screen");
+		Enter("Level_Select_Screen");
 		Run("press JoystickButton0");
 		Pad("DHor", 1);
 		Run("press JoystickButton0");
@@ -229,33 +229,27 @@ public class FrontEndTests : Play
 		PlayerPrefs.SetInt("crypto_world1Thoughts", 1);
 		PlayerPrefs.SetInt("crypto_world5Thoughts", 2);
 		PlayerPrefs.SetInt("crypto_world8Thoughts", 3);
-		Open("Level_Select_Screen");
+		Enter("Level_Select_Screen");
 		Has("World 5", "7/160 Total", "6/24 Total", "2/3 Stray Thoughts");
 		Menu();
 		Click("Left.png");
 		Run("wait 0.4");
 		Tap("Door.png", 1);
 		Assert.Equal("Tutorial_ouya", Application.loadedLevelName);
-		Open("Level_Select_Screen");
+		Enter("Level_Select_Screen");
 		Has("World 1", "0/160 Total", "0/24 Total");
 	}
 
 	[Fact]
 	public void LevelListTapsOnTheFirstAndTheLastButtonBelowTheScreenLoadTheirOwnLevels()
 	{
-		Open("Level_List");
+		Enter("Level_List");
 		Tap("Quit.png", 0);
 		Assert.Equal("M_01_01", Application.loadedLevelName);
-		Open("Level_List");
+		Enter("Level_List");
 		Assert.True(At("button", 39)[1] > Screen.height);
 		Tap("Quit.png", 39);
 		Assert.Equal("M_08_05", Application.loadedLevelName);
-	}
-
-	static void Open(string scene)
-	{
-		Load(scene);
-		Run("wait 0.1");
 	}
 
 	// The title card passed, and the black overlay that takes touches for 1 s gone.

@@ -19,13 +19,6 @@ public class OverworldTests : Play
 		Run("wait 0.1");
 	}
 
-	// Builds the scene and runs its first frame.
-	static void Enter(string scene)
-	{
-		Load(scene);
-		Run("wait 0.1");
-	}
-
 	static GameObject Search()
 	{
 		Run("press JoystickButton2", "wait 0.5");

@@ -30,6 +30,13 @@ public abstract class Play : IDisposable
 		Engine.Step(0);
 	}
 
+	// Builds the scene and runs its first frames.
+	protected static void Enter(string scene)
+	{
+		Load(scene);
+		Run("wait 0.1");
+	}
+
 	protected static void Run(params string[] commands)
 	{
 		foreach (string command in commands) Program.Run(command);
