@@ -73,22 +73,22 @@ namespace UnityEngine
 			{
 				more = false;
 				foreach (Behaviour b in Behaviours())
-					if (!b.started && b.enabled)
+					if (!b.hasStarted && b.enabled)
 					{
-						b.started = more = true;
+						b.hasStarted = more = true;
 						Send(b, "Start");
 					}
 			}
 			for (fixedTime += scaled; fixedTime >= FixedStep - 1e-5f; fixedTime -= FixedStep)
 			{
 				Time.deltaTime = FixedStep;
-				foreach (Behaviour b in Behaviours()) if (b.enabled && b.started) Send(b, "FixedUpdate");
+				foreach (Behaviour b in Behaviours()) if (b.enabled && b.hasStarted) Send(b, "FixedUpdate");
 				Physics.Step(FixedStep);
 			}
 			Time.deltaTime = scaled;
 			Time.time += scaled;
-			foreach (Behaviour b in Behaviours()) if (b.enabled && b.started) Send(b, "Update");
-			foreach (Behaviour b in Behaviours()) if (b.enabled && b.started) Send(b, "LateUpdate");
+			foreach (Behaviour b in Behaviours()) if (b.enabled && b.hasStarted) Send(b, "Update");
+			foreach (Behaviour b in Behaviours()) if (b.enabled && b.hasStarted) Send(b, "LateUpdate");
 			foreach (Routine r in routines.ToArray())
 			{
 				if (r.owner == null) routines.Remove(r);

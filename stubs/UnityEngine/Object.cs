@@ -193,9 +193,9 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		public bool enabled = true;
-		internal bool started;
+		internal bool hasStarted;
 
-		internal override void OnClone() { started = false; }
+		internal override void OnClone() { hasStarted = false; }
 	}
 
 	public class YieldInstruction { }
