@@ -398,11 +398,6 @@ public class UIObject
 	{
 		return (int)Math.Round(v);
 	}
-
-	public override string ToString()
-	{
-		return GetType().Name + " " + Rect(width);
-	}
 }
 
 /// <summary>
@@ -695,11 +690,6 @@ public class UIAbstractContainer : UIObject
 			along -= _spacing;
 		contentWidth = vertical ? e.left + across + e.right : along + e.right;
 		contentHeight = vertical ? along + e.bottom : e.top + across + e.bottom;
-	}
-
-	public override string ToString()
-	{
-		return "layout " + Rect(width);
 	}
 }
 
