@@ -104,12 +104,12 @@ public class GameData : MonoBehaviour{
 		return progression;
 	}
 	
-	public string GetOverworldString(){//No overworld to resume until the tutorial is done
+	public string GetOverworldString(){//The level a player returns to: the tutorial until it is done
 		
 		if(PlayerPrefs.GetInt("TutorialComplete", 0) == 1){
 			return "Overworld";
 		}
-		return "null";
+		return "Tutorial_ouya";
 	}
 	
 	public int GetWorldSelected(){

@@ -77,6 +77,14 @@ public class HUD : MonoBehaviour{
 		soulSearchButton = HiddenButton("SoulSearch.png");
 		soulSearchButton.positionFromBottomRight(0.05f, 0.05f);
 		soulSearchButton.onTouchUp += SoulSearchPressed;
+		
+		// The retry screen's pair, side by side in the middle.
+		retryButton = HiddenButton("Retry.png");
+		retryButton.position = new Vector3(Screen.width / 2 - retryButton.width * 1.5f, Screen.height / 2, 0);
+		retryButton.onTouchUp += RetryPressed;
+		backButton = HiddenButton("Quit.png");
+		backButton.position = new Vector3(Screen.width / 2 + backButton.width * 0.5f, Screen.height / 2, 0);
+		backButton.onTouchUp += BackPressed;
 	}
 	
 	UITextInstance CenteredText(float scale, float fromCenter){
@@ -184,14 +192,8 @@ public class HUD : MonoBehaviour{
 	
 	public void DisplayRetryScreen(){//After a failure: retry reloads the level, back leaves it
 		
-		retryButton = UIButton.create(buttonToolkit, "Retry.png", "Retry.png", 0, 0);
-		retryButton.position = new Vector3(Screen.width / 2 - retryButton.width * 1.5f, Screen.height / 2, 0);
-		retryButton.onTouchUp += RetryPressed;
-		
-		backButton = UIButton.create(buttonToolkit, "Quit.png", "Quit.png", 0, 0);
-		backButton.position = new Vector3(Screen.width / 2 + backButton.width * 0.5f, Screen.height / 2, 0);
-		backButton.onTouchUp += BackPressed;
-		
+		retryButton.hidden = false;
+		backButton.hidden = false;
 		retryDisplayed = true;
 	}
 	

@@ -96,6 +96,7 @@ public class MemoryTriggerBounds : MonoBehaviour {
 			
 			collectionActivated = true;
 				
+			memoryAudio.volume = 1;
 			memoryAudio.clip = discoveredClip;
 			memoryAudio.loop = false;
 			

@@ -284,7 +284,6 @@ public class MissionTests : Play
 	[Fact]
 	public void DarknessBallFailsTheMissionAndTheRetryScreenRetriesOrGoesBack()
 	{
-		PlayerPrefs.SetInt("TutorialComplete", 1);
 		Load("M_01_01");
 		Run("wait 3.5");
 		PlayerMovement player = Pin(Find<MovingDarknessBall>().transform.position.x, 20);
@@ -295,13 +294,17 @@ public class MissionTests : Play
 		Assert.DoesNotContain("Retry.png", Shown());
 		Run("release JoystickButton4", "wait 0.6");
 		Assert.Contains("Quit.png", Shown());
+		// The ball passes the frozen player again and again: still one retry screen.
+		Run("wait 9");
+		Assert.Single(Regex.Matches(Shown(), "Retry.png"));
 		Click("Retry.png");
 		Assert.Equal(0, iTween.cameraFadeAmount);
 		Assert.NotSame(player, Find<PlayerMovement>());
 		Run("wait 3.5");
 		Pin(Find<MovingDarknessBall>().transform.position.x, 20);
 		Run("wait 1.2", "press JoystickButton1", "wait 0.1");
-		Assert.Equal("Overworld", Application.loadedLevelName);
+		// Before the tutorial is complete, back to the tutorial.
+		Assert.Equal("Tutorial_ouya", Application.loadedLevelName);
 	}
 
 	[Fact]

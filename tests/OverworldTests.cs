@@ -117,6 +117,7 @@ public class OverworldTests : Play
 		Run("wait 2.5");
 		Put(Player, 30, 1.5f);
 		Put(Search(), 30, 12, 10);
+		Assert.Equal(1, Get<AudioSource>(Find<MemoryTriggerBounds>(), "memoryAudio").volume);
 		Put(Player, 30, 12);
 		Run("wait 1.5");
 		Put(Player, 30, 5);
@@ -230,21 +231,21 @@ public class OverworldTests : Play
 	{
 		PlayerPrefs.SetInt("memoryCount", 4);
 		PlayerPrefs.SetInt("StoryTunnel_1Complete", 1);
-		Enter("Overworld");
+		Enter("Tutorial_ouya");
 		Put(Player, 24, 1.5f);
 		Assert.Contains("button lock.png", Shown());
 		Assert.Contains("text \"5\"", Shown());
 		Assert.DoesNotContain("A-Select.png", Shown());
 		Run("press JoystickButton0", "wait 2");
-		Assert.Equal("Overworld", Application.loadedLevelName);
+		Assert.Equal("Tutorial_ouya", Application.loadedLevelName);
 		Put(Player, 0, 1.5f);
 		GameData.Instance.PlusMemory(1);
 		Put(Player, 24, 1.5f);
 		Assert.Contains("button A-Select.png", Shown());
 		Run("press JoystickButton0", "wait 1.6");
 		Assert.Equal("StoryTunnel_2", Application.loadedLevelName);
-		// Without the tutorial done there is no overworld to come back to.
-		Assert.Equal(-1, PlayerPrefs.GetInt("spawnPoint", -1));
+		// Until the tutorial is done, the return is to the tutorial, beside this portal.
+		Assert.Equal(1, PlayerPrefs.GetInt("spawnPoint", -1));
 	}
 
 	[Fact]
