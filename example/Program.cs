@@ -70,6 +70,21 @@ public static class Program
 	// Typed with the origin top-left, as show prints; Unity's mouse has it bottom-left.
 	static Vector3 Pixel(string[] word) { return new Vector3(Number(word[1]), Screen.height - Number(word[2]), 0); }
 
+	// What differs from the default: scale, facing, alpha, texture offset, a hidden renderer.
+	static string Looks(GameObject go)
+	{
+		string looks = "";
+		Vector3 scale = go.transform.localScale;
+		if (scale != Vector3.one) looks += string.Format(CultureInfo.InvariantCulture, " scale ({0:F2}, {1:F2}, {2:F2})", scale.x, scale.y, scale.z);
+		if (go.transform.forward != Vector3.forward) looks += " facing " + go.transform.forward;
+		Renderer renderer = go.renderer;
+		if (renderer == null) return looks;
+		Vector2 offset = renderer.material.mainTextureOffset;
+		if (renderer.material.color.a < 1) looks += " alpha " + renderer.material.color.a.ToString("F2", CultureInfo.InvariantCulture);
+		if (offset.x != 0 || offset.y != 0) looks += string.Format(CultureInfo.InvariantCulture, " offset ({0:F2}, {1:F2})", offset.x, offset.y);
+		return renderer.enabled ? looks : looks + " hidden";
+	}
+
 	// The level and the fade; what the UI shows; each tagged object; each sound playing.
 	static void Show()
 	{
@@ -80,9 +95,10 @@ public static class Program
 			if (toolkit != null)
 				foreach (UIObject element in toolkit.elements)
 					if (!element.hidden) Console.WriteLine("  " + element);
+			if (go.GetComponent<GUIText>() != null) Console.WriteLine("  text \"" + go.GetComponent<GUIText>().text + "\"");
 		}
 		foreach (GameObject go in Engine.Objects)
-			if (go.tag != "Untagged") Console.WriteLine("  " + go.tag + " " + go.name + " " + go.transform.position);
+			if (go.tag != "Untagged") Console.WriteLine("  " + go.tag + " " + go.name + " " + go.transform.position + Looks(go));
 		foreach (GameObject go in Engine.Objects)
 			foreach (AudioSource source in go.transform.GetComponentsInChildren<AudioSource>())
 				if (source.isPlaying && source.transform == go.transform)

@@ -11,7 +11,7 @@ public static class Scenes
 	{
 		Console.WriteLine("level " + name);
 		if (name == "Intro")
-			Make("Intro").AddComponent<IntroFlow>().logo = Make("Logo");
+			Make("Intro").AddComponent<IntroFlow>().logo = Make("Logo", 0, 0, 0, null, "logo");
 		else if (name == "FrontEnd")
 			FrontEnd();
 		else if (name == "Level_Select_Screen")
@@ -56,9 +56,9 @@ public static class Scenes
 
 	static UIToolkit Toolkit(string name) { return Make(name).AddComponent<UIToolkit>(); }
 
-	static GameObject Shown(string name, float x, float y, float z = 0, GameObject parent = null)
+	static GameObject Shown(string name, float x, float y, float z = 0, GameObject parent = null, string tag = "Untagged")
 	{
-		GameObject go = Make(name, x, y, z, parent);
+		GameObject go = Make(name, x, y, z, parent, tag);
 		go.AddComponent<Renderer>();
 		return go;
 	}
@@ -76,7 +76,7 @@ public static class Scenes
 		GameObject player = Make("Title Character", 0, 0, 0, null, "Player");
 		player.AddComponent<Rigidbody>().useGravity = false;
 		PlayerInactive character = player.AddComponent<PlayerInactive>();
-		character.titleObject = Make("Title", 0, 7.5f);
+		character.titleObject = Make("Title", 0, 7.5f, 0, null, "title");
 		character.listener = Make("Listener", 0, 0, 0, player);
 		character.rotCenter = Part("Body", player);
 		character.lookAt = Part("Look At", character.rotCenter, 0, 2);
@@ -87,7 +87,7 @@ public static class Scenes
 		character.memories = new HauntMemory[10];
 		for (int i = 0; i < 10; i++)
 		{
-			GameObject orb = Make("Memory " + (i + 1), 6 - i * 1.5f, -4);
+			GameObject orb = Make("Memory " + (i + 1), 6 - i * 1.5f, -4, 0, null, "orb");
 			character.memories[i] = orb.AddComponent<HauntMemory>();
 			character.memories[i].myModel = Part("Orb", orb);
 			character.memories[i].collectParticles = Particles("Sparks", orb);
@@ -114,7 +114,7 @@ public static class Scenes
 		Box(player, 1, 1, 1, false);
 		PlayerMovement movement = player.AddComponent<PlayerMovement>();
 		movement.buttonToolkit = hud.buttonToolkit;
-		movement.listener = Make("Listener", 0, 1.5f, 0, player);
+		movement.listener = Make("Listener", 0, 1.5f, 0, player, "listener");
 		movement.rotCenter = Part("Body", player);
 		movement.lookAt = Part("Look At", movement.rotCenter, 0, 2);
 		movement.eyeRight = Part("Right Eye", player, -0.3f, 0.5f);
@@ -134,11 +134,12 @@ public static class Scenes
 		JustTheEyes eyes = Make("Eyes", 5, 12, -5).AddComponent<JustTheEyes>();
 		eyes.eyeRight = Part("Right Eye", eyes.gameObject, -0.5f);
 		eyes.eyeLeft = Part("Left Eye", eyes.gameObject, 0.5f);
-		Shown("Background", 0, 0, -20).AddComponent<ShiftingBackground>();
+		eyes.eyeRight.tag = eyes.eyeLeft.tag = "eye";
+		Shown("Background", 0, 0, -20, null, "background").AddComponent<ShiftingBackground>();
 		GameObject fps = Make("FPS");
 		fps.AddComponent<GUIText>();
 		fps.AddComponent<HUDFPS>();
-		GameObject barrier = Shown("Barrier", -30, 5);
+		GameObject barrier = Shown("Barrier", -30, 5, 0, null, "barrier");
 		Box(barrier, 2, 10, 4, false);
 		barrier.AddComponent<SpiritBarrier>();
 
@@ -165,7 +166,7 @@ public static class Scenes
 
 	static HauntMemory Memory(float x, float y)
 	{
-		GameObject orb = Make("Memory", x, y);
+		GameObject orb = Make("Memory", x, y, 0, null, "orb");
 		Box(orb, 2, 2, 2, true);
 		HauntMemory memory = orb.AddComponent<HauntMemory>();
 		memory.myModel = Part("Orb", orb);
@@ -197,7 +198,7 @@ public static class Scenes
 		Memory(8, 4);
 		Memory(10, 4);
 
-		MovingDarknessBall ball = Make("Darkness", 40, 20).AddComponent<MovingDarknessBall>();
+		MovingDarknessBall ball = Make("Darkness", 40, 20, 0, null, "darkness").AddComponent<MovingDarknessBall>();
 		Box(ball.gameObject, 2, 2, 2, true);
 		ball.point1 = Make("Point 1", 40, 20);
 		ball.point2 = Make("Point 2", 60, 20);
@@ -228,7 +229,7 @@ public static class Scenes
 
 	static PortalInteraction Portal(string name, float x, string type, string level, int point)
 	{
-		GameObject door = Shown(name, x, 2);
+		GameObject door = Shown(name, x, 2, 0, null, "portal");
 		Box(door, 3, 4, 20, true);
 		PortalInteraction portal = door.AddComponent<PortalInteraction>();
 		portal.buttonEmpty = Make("Button", x, 5, 0, door);
@@ -256,7 +257,7 @@ public static class Scenes
 		SpawnPointManager spawns = Make("Spawn Points").AddComponent<SpawnPointManager>();
 		spawns.spawnPoints = new GameObject[] { mission.spawnPoint, tunnel.spawnPoint };
 
-		GameObject ghost = Shown("Ghost", -8, 2);
+		GameObject ghost = Shown("Ghost", -8, 2, 0, null, "ghost");
 		Box(ghost, 4, 4, 20, true);
 		NPCInteraction npc = ghost.AddComponent<NPCInteraction>();
 		npc.LevelConnection = "M_01_01";
@@ -269,7 +270,8 @@ public static class Scenes
 		npc.backdrop = Shown("Backdrop", 0, 0, 10);
 		npc.interactSoundClip = new AudioClip[] { Clip("voice1"), Clip("voice2") };
 		npc.apparateSFX = Clip("apparate");
-		npc.dialogList = new string[] { "Who goes there?", "I lost a memory in the dark.", "Find it for me." };
+		// A level ghost's last entry is cleared as it is shown: left empty.
+		npc.dialogList = new string[] { "Who goes there?", "I lost a memory in the dark.", "Find it for me.", "" };
 		npc.dialogListComplete = new string[] { "You found it.", "Thank you." };
 
 		GameObject hidden = Make("Hidden Memory", 30, 12, 0, null, "memory");
@@ -288,6 +290,6 @@ public static class Scenes
 		memory.discoveredClip = Clip("memoryDiscovered");
 		memory.collectLoop = Clip("memoryLoop");
 
-		Shown("Redemption Portal", 40, 3).AddComponent<RedemptionPortal>();
+		Shown("Redemption Portal", 40, 3, 0, null, "portal").AddComponent<RedemptionPortal>();
 	}
 }

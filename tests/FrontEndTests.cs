@@ -244,6 +244,8 @@ public class FrontEndTests : Play
 	public void LevelListTapsOnTheFirstAndTheLastButtonBelowTheScreenLoadTheirOwnLevels()
 	{
 		Enter("Level_List");
+		// The list opens with its first levels on the screen.
+		Assert.InRange(At("button")[1], 0, Screen.height - 64);
 		Tap("Quit.png", 0);
 		Assert.Equal("M_01_01", Application.loadedLevelName);
 		Enter("Level_List");

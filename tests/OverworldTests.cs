@@ -147,6 +147,8 @@ public class OverworldTests : Play
 		Run("press JoystickButton0");
 		Assert.Contains("text \"I lost a memory in the dark.\"", Shown());
 		Run("press JoystickButton0");
+		Assert.Contains("text \"Find it for me.\"", Shown());
+		Run("press JoystickButton0");
 		Assert.Equal("apparate", npc.GetComponent<AudioSource>().clip.name);
 		Run("wait 1.1");
 		Assert.DoesNotContain("A-Select.png", Shown());
