@@ -10,6 +10,13 @@ public static class Scenes
 	public static void Build(string name)
 	{
 		Console.WriteLine("level " + name);
+		// Every scene has its GameData; GameData.Start lets it give way to the one kept from the first.
+		GameData data = Make("GameData").AddComponent<GameData>();
+		data.feMusicClip = Clip("feMusic", 60);
+		data.buttonForwardClip = Clip("buttonForward");
+		data.buttonBackClip = Clip("buttonBack");
+		data.tickClip = Clip("tick");
+		data.titleClip = Clip("title");
 		if (name == "Intro")
 			Make("Intro").AddComponent<IntroFlow>().logo = Make("Logo", 0, 0, 0, null, "logo");
 		else if (name == "FrontEnd")
@@ -52,7 +59,7 @@ public static class Scenes
 		return Make(name, parent.transform.position.x, parent.transform.position.y, 0, parent).AddComponent<ParticleSystem>();
 	}
 
-	static AudioClip Clip(string name) { return new AudioClip(name, 1); }
+	static AudioClip Clip(string name, float length = 1) { return new AudioClip(name, length); }
 
 	static UIToolkit Toolkit(string name) { return Make(name).AddComponent<UIToolkit>(); }
 
@@ -107,7 +114,11 @@ public static class Scenes
 		hud.buttonToolkit = Toolkit("Buttons");
 		hud.textToolkit = Toolkit("Text");
 		hud.soulSearchPrefab = Spirit();
-		Make("Audio").AddComponent<AudioManager>();
+		AudioManager audio = Make("Audio").AddComponent<AudioManager>();
+		audio.levelMusicClip = Clip("levelMusic", 60);
+		audio.secondaryMusicClip = Clip("secondaryMusic", 60);
+		audio.missionCompleteClip = Clip("missionComplete", 5);
+		audio.soulSearchClip = Clip("soulSearch", 10);
 
 		GameObject player = Make("Player", 0, 1.5f, 0, null, "Player");
 		player.AddComponent<Rigidbody>();

@@ -27,12 +27,6 @@ public class AudioManager : MonoBehaviour{
 	
 	void Start () {
 		
-		// Unset clips are silent placeholders.
-		if(levelMusicClip == null) levelMusicClip = new AudioClip("levelMusic", 60);
-		if(secondaryMusicClip == null) secondaryMusicClip = new AudioClip("secondaryMusic", 60);
-		if(missionCompleteClip == null) missionCompleteClip = new AudioClip("missionComplete", 5);
-		if(soulSearchClip == null) soulSearchClip = new AudioClip("soulSearch", 10);
-		
 		levelMusic = MusicSource(levelMusicClip);
 		secondaryMusic = MusicSource(secondaryMusicClip);
 		missionMusic = gameObject.AddComponent<AudioSource>();

@@ -52,13 +52,6 @@ public class GameData : MonoBehaviour{
 		
 		ReadSaves();
 		
-		// Unset clips are silent placeholders.
-		if(feMusicClip == null) feMusicClip = new AudioClip("feMusic", 60);
-		if(buttonForwardClip == null) buttonForwardClip = new AudioClip("buttonForward", 1);
-		if(buttonBackClip == null) buttonBackClip = new AudioClip("buttonBack", 1);
-		if(tickClip == null) tickClip = new AudioClip("tick", 1);
-		if(titleClip == null) titleClip = new AudioClip("title", 1);
-		
 		musicAudio = gameObject.AddComponent<AudioSource>();
 		musicAudio.clip = feMusicClip;
 		musicAudio.loop = true;

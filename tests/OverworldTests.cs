@@ -36,6 +36,7 @@ public class OverworldTests : Play
 		Run("wait 0.2");
 		GameObject spirit = Tagged("SoulSearch");
 		Assert.Same(spirit.transform, Ear);
+		Assert.Contains(spirit.transform.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.clip.name == "soulSearch");
 		Assert.DoesNotContain("SoulSearch.png", Shown());
 		Run("hold JoystickButton4", "axis Horizontal 1", "wait 0.5", "release JoystickButton4", "axis Horizontal 0");
 		Assert.Equal(24, Player.transform.position.x, 2);
