@@ -1,6 +1,7 @@
 // Plain stand-in for the UIToolkit plug-in (the 2D sprite and text UI kit), written from the
 // project's callers. Screen pixels with the origin top-left and y growing downward. Every sprite
-// is a blank placeholder of 64 x 64, but black_micro.png of 2 x 2; text measures 16 x 32 a character at scale 1, lines stacked.
+// is a blank placeholder of 64 x 64, but black_micro.png of 2 x 2; text measures 16 x 32 a
+// character at scale 1, lines stacked.
 // Positions are top-left corners; a child sits in its parent's space (parent position plus the
 // parent's scale times its local position), and parenting keeps the world position and scale.
 // Anchors (positionFrom...) are kept and follow later size changes until a position is set.
