@@ -294,7 +294,8 @@ public class MissionManager : MonoBehaviour{
 			int worldSoulCount = CryptoPlayerPrefs.GetInt(worldNumber + "Souls", 0);
 			CryptoPlayerPrefs.SetInt(worldNumber + "Souls", (worldSoulCount + newRewards));
 			
-			if(CryptoPlayerPrefs.GetInt(worldNumber + "Souls", 0) == 20){
+			// Several stars at once can pass 20 without landing on it.
+			if(worldSoulCount < 20 && worldSoulCount + newRewards >= 20){
 				string worldIntString = worldNumber.Remove(0,5);
 				int worldInt = int.Parse(worldIntString);
 				

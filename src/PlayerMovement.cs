@@ -82,7 +82,7 @@ public class PlayerMovement : MonoBehaviour
 		powerMeter.value = 1;
 		powerMeter.localScale = new Vector3(UIratio * (maxFloatPower / 3.5f), 1, 1);
 		powerMeter.positionCenter();
-		powerMeterBack.autoRefreshPositionOnScaling = true;
+		powerMeter.autoRefreshPositionOnScaling = true;
 		powerMeter.resizeTextureOnChange = true;
 		powerMeter.positionFromBottom (0.08f);
 

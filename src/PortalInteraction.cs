@@ -154,6 +154,7 @@ public class PortalInteraction : MonoBehaviour
 	
 	public void RevealPortal ()
 	{
+		revealed = true;
 		iTween.MoveTo(gameObject, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y + 10, gameObject.transform.position.z), 1);
 		iTween.ScaleTo(gameObject, new Vector3(gameObject.transform.localScale.x, origYScale, gameObject.transform.localScale.z), 1);
 	}

@@ -179,6 +179,8 @@ public class MissionTests : Play
 	public void MissionFreezesControlsCountsMemoriesAndRewardsSuccess()
 	{
 		PlayerPrefs.SetInt("TutorialComplete", 1);
+		// Three stars take the world from 18 souls past 20.
+		CryptoPlayerPrefs.SetInt("world1Souls", 18);
 		Load("M_01_01");
 		PlayerMovement player = Find<PlayerMovement>();
 		HauntMemory first = Find<HauntMemory>();
@@ -211,7 +213,8 @@ public class MissionTests : Play
 		Assert.Equal(3, PlayerPrefs.GetInt("M_01_01Complete"));
 		Assert.Equal(time, CryptoPlayerPrefs.GetFloat("M_01_01Time", 0), 1);
 		Assert.Equal(3, PlayerPrefs.GetInt("memoryCount"));
-		Assert.Equal(3, CryptoPlayerPrefs.GetInt("world1Souls", 0));
+		Assert.Equal(21, CryptoPlayerPrefs.GetInt("world1Souls", 0));
+		Assert.Equal(1, PlayerPrefs.GetInt("world1SoulAchievement"));
 	}
 
 	[Fact]
