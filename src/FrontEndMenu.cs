@@ -247,7 +247,7 @@ public class FrontEndMenu : MonoBehaviour
 		newGameConfirmText[0] = text.addTextInstance("This will delete all save data.\nProceed?", 0, 0, 1.0f);
 		// This reduces to (Screen.width / text width) / 3, so the warning spans about a third of
 		// the screen. For example, 1920 / 640 = 3, giving a scale of 1.0.
-		float resizeTest = 1.0f/(3.0f/((float)(Screen.width/newGameConfirmText[0].width)));
+		float resizeTest = 1.0f/(3.0f/(Screen.width/newGameConfirmText[0].width));
 	    newGameConfirmText[0].localScale = new Vector3(resizeTest, resizeTest, 1);
 		newGameConfirmText[0].alignMode = UITextAlignMode.Center;
 		newGameConfirmText[0].positionFromCenter(0.0f, 0.2f);

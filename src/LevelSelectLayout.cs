@@ -65,7 +65,7 @@ public class LevelSelectLayout : MonoBehaviour
 		
 		// Scales the text so it spans a quarter of the screen width, e.g. text 200 wide on a 1600
 		// screen gets ratio 2.
-		UIratio = 1 / (4.0f / ((float)Screen.width / worldNameText.width));
+		UIratio = 1 / (4.0f / (Screen.width / worldNameText.width));
 		worldNameText.localScale = new Vector3(UIratio, UIratio, 1.0f);
 		
 		worldNameText.alignMode = UITextAlignMode.Center;
@@ -82,7 +82,7 @@ public class LevelSelectLayout : MonoBehaviour
 		soulCountText = text.addTextInstance(soulCount + "/20 " + LanguageManager.Instance.GetTextValue("FE_SOULS"), 0.0f,0.0f,1.0f);
 		
 		// Six-sided ratio set here is reused by the thought and total counters below.
-		UIratio = 1 / (6.0f / ((float)Screen.width / soulCountText.width));
+		UIratio = 1 / (6.0f / (Screen.width / soulCountText.width));
 		soulCountText.localScale = new Vector3(UIratio, UIratio, 1.0f);
 		
 		soulCountText.positionFromLeft(0.2f, 0.15f);
@@ -145,7 +145,7 @@ public class LevelSelectLayout : MonoBehaviour
 		
 		// Scales the door row to about 1/1.3 of the screen width; size is re-matched afterwards so
 		// positioning uses the scaled size.
-		this.UIratio = 1 / (1.3f / ((float)Screen.width / this.worldList.width));
+		this.UIratio = 1 / (1.3f / (Screen.width / this.worldList.width));
 		this.worldList.scale = new Vector3(UIratio, UIratio, 1.0f);
 		
 		this.worldList.matchSizeToContentSize();
@@ -190,7 +190,7 @@ public class LevelSelectLayout : MonoBehaviour
 		this.levelList.matchSizeToContentSize();
 		
 		// Level row is scaled to half the screen width.
-		UIratio = 1 / (2.0f / ((float)Screen.width / this.levelList.width));
+		UIratio = 1 / (2.0f / (Screen.width / this.levelList.width));
 		levelList.localScale = new Vector3(UIratio, UIratio, 1.0f);
 		
 		this.levelList.matchSizeToContentSize();
@@ -199,7 +199,7 @@ public class LevelSelectLayout : MonoBehaviour
 		
 		this.backButton = UIButton.create( this.buttonToolkit, "Retry.png", "Retry.png", 0, 0);
 	
-		this.UIratio = 1 / (17.0f / ((float)Screen.width / this.backButton.width));
+		this.UIratio = 1 / (17.0f / (Screen.width / this.backButton.width));
 		this.backButton.onTouchUp += this.ReturnToMainMenu;
 		this.backButton.localScale = new Vector3(UIratio, UIratio,1);
 		// The back button is never shown; it is used only as the sender when B returns to the

@@ -49,14 +49,14 @@ public class LevelSelectScreen : MonoBehaviour
 
 		this.scrollList.beginUpdates();
 
-		float layoutHeight = (float)Screen.height;
+		float layoutHeight = Screen.height;
 
 		this.scrollList.edgeInsets = new UIEdgeInsets(20,75,50,75);
 
 		float layoutWidth = UI.scaleFactor*400.0f;
 
 		this.scrollList.setSize( layoutWidth, layoutHeight );
-		this.scrollList.position = new Vector3( ( ((float)Screen.width) - layoutWidth ) / 2.0f, 0.0f, 0.0f );
+		this.scrollList.position = new Vector3( ( Screen.width - layoutWidth ) / 2.0f, 0.0f, 0.0f );
 
 		// voidButton is created first on the toolkit, so button i has index i + 1, which
 		// SelectLevel maps back to levelName[i]; the 40 buttons must match the 40 names in order.
