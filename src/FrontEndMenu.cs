@@ -247,8 +247,8 @@ public class FrontEndMenu : MonoBehaviour
 		newGameConfirmText[0] = text.addTextInstance("This will delete all save data.\nProceed?", 0, 0, 1.0f);
 		// This reduces to (Screen.width / text width) / 3, so the warning spans about a third of
 		// the screen. For example, 1920 / 640 = 3, giving a scale of 1.0.
-		float resizeTest = 1.0f/(3.0f/(Screen.width/newGameConfirmText[0].width));
-	    newGameConfirmText[0].localScale = new Vector3(resizeTest, resizeTest, 1);
+		float warningScale = 1.0f/(3.0f/(Screen.width/newGameConfirmText[0].width));
+	    newGameConfirmText[0].localScale = new Vector3(warningScale, warningScale, 1);
 		newGameConfirmText[0].alignMode = UITextAlignMode.Center;
 		newGameConfirmText[0].positionFromCenter(0.0f, 0.2f);
 		
@@ -295,7 +295,7 @@ public class FrontEndMenu : MonoBehaviour
 		blackScreenOverlay.localScale = new Vector3(1000.0f, 1000.0f, 1000.0f);
 		// The overlay fades from opaque to clear over 1 s. HideBlackScreen hides it after the same
 		// 1 s so it stops covering the menu.
-		var fadeAway = blackScreenOverlay.alphaTo(1.0f, 0.0f, Easing.Linear.easeIn);
+		blackScreenOverlay.alphaTo(1.0f, 0.0f, Easing.Linear.easeIn);
 		StartCoroutine("HideBlackScreen");	
 	}
 
@@ -335,8 +335,8 @@ public class FrontEndMenu : MonoBehaviour
 		GameData.Instance.PlayButtonBackSFX();
 		// The main menu slides 2000 px left over 0.3 s while the confirmation panel slides into
 		// its recorded spot. menuLevel switches input to the panel.
-		var movePanelLeft =  mainMenu.positionTo(0.3f, new Vector3(mainMenuPos.x-2000.0f, mainMenuPos.y, mainMenuPos.z), Easing.Linear.easeIn);
-		var movePanelIn =  newGameConfirmLayout.positionTo(0.3f, extraMenuPos, Easing.Linear.easeIn);
+		mainMenu.positionTo(0.3f, new Vector3(mainMenuPos.x-2000.0f, mainMenuPos.y, mainMenuPos.z), Easing.Linear.easeIn);
+		newGameConfirmLayout.positionTo(0.3f, extraMenuPos, Easing.Linear.easeIn);
 	
 	}
 
@@ -357,8 +357,8 @@ public class FrontEndMenu : MonoBehaviour
 		GameData.Instance.PlayButtonBackSFX();
 		// The panel leaves to the right of its on-screen spot and the main menu returns to
 		// mainMenuPos.
-		var movePanelIn = newGameConfirmLayout.positionTo(0.3f, new Vector3(extraMenuPos.x+2000.0f, extraMenuPos.y, extraMenuPos.z), Easing.Linear.easeIn);
-		var movePanelLeft =  mainMenu.positionTo(0.3f, mainMenuPos, Easing.Linear.easeIn);
+		newGameConfirmLayout.positionTo(0.3f, new Vector3(extraMenuPos.x+2000.0f, extraMenuPos.y, extraMenuPos.z), Easing.Linear.easeIn);
+		mainMenu.positionTo(0.3f, mainMenuPos, Easing.Linear.easeIn);
 	}
 	
 	// unlock button
