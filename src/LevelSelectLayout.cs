@@ -164,21 +164,21 @@ public class LevelSelectLayout : MonoBehaviour
 		{
 			// Level key is world prefix plus level suffix plus "Complete", e.g. "M_02_03Complete";
 			// the value 1 to 3 picks the star sprite and 0 keeps the lock.
-			int rankBool = PlayerPrefs.GetInt(worldString[worldSelected] + levelString[i] + "Complete", 0);
+			int rank = PlayerPrefs.GetInt(worldString[worldSelected] + levelString[i] + "Complete", 0);
 
 			levelButton[i] = UIButton.create(buttonToolkit, "lock.png", "lock.png", 0, 0);
 			
-			if(rankBool == 1)
+			if(rank == 1)
 			{
 				levelButton[i].setSpriteImage("oneStars.png");
 			}
 
-			if(rankBool == 2)
+			if(rank == 2)
 			{
 				levelButton[i].setSpriteImage("twoStars.png");
 			}
 
-			if(rankBool == 3)
+			if(rank == 3)
 			{
 				levelButton[i].setSpriteImage("threeStars.png");
 			}
@@ -249,26 +249,26 @@ public class LevelSelectLayout : MonoBehaviour
 
 		for(int i = 0; i < 5; i++)
 		{
-			int rankBool = PlayerPrefs.GetInt(worldString[worldSelected] + levelString[i] + "Complete", 0);
+			int rank = PlayerPrefs.GetInt(worldString[worldSelected] + levelString[i] + "Complete", 0);
 			
-			if(rankBool == 1)
+			if(rank == 1)
 			{
 				levelButton[i].setSpriteImage("oneStars.png");
 			}
 			
-			if(rankBool == 2)
+			if(rank == 2)
 			{
 				levelButton[i].setSpriteImage("twoStars.png");
 			}
 			
-			if(rankBool == 3)
+			if(rank == 3)
 			{
 				levelButton[i].setSpriteImage("threeStars.png");
 			}
 			
 			// Locked levels must be reset explicitly because the sprites still show the previous
 			// world's stars.
-			if(rankBool == 0)
+			if(rank == 0)
 			{
 				levelButton[i].setSpriteImage("lock.png");
 			}

@@ -59,8 +59,8 @@ public class SoulSearchController : MonoBehaviour
 		//find closest memory
 
 		float closestDistance = Mathf.Infinity;
-		GameObject[] objects30 = GameObject.FindGameObjectsWithTag("memory");
-		foreach (GameObject go in objects30)
+		GameObject[] memories = GameObject.FindGameObjectsWithTag("memory");
+		foreach (GameObject go in memories)
 		{
 			float currentDistance = Vector3.Distance(go.transform.position, gameObject.transform.position);
 			if(currentDistance < closestDistance)
@@ -188,7 +188,6 @@ public class SoulSearchController : MonoBehaviour
 			}
 		
 			characterHold = null;
-			portalHold = null;	
 			portalHold = null;	
 		
 			Camera.main.GetComponent<CameraFollow>().SoulSearchStop();
